@@ -1,0 +1,78 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using GameSync;
+using Xunit;
+
+namespace GameSync.Tests
+{
+    public class UtilitiesTests
+    {
+        private static string NewFolder()
+        {
+            string strPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(strPath);
+            return strPath;
+        }
+
+        [Fact]
+        public void ListDirectoryAddsOneLeafPerSubfolder()
+        {
+            string strPath = NewFolder();
+            Directory.CreateDirectory(Path.Combine(strPath, "ModA"));
+            File.WriteAllText(Path.Combine(strPath, "ModA", "mod.xml"), "<mod />");
+            File.WriteAllText(Path.Combine(strPath, "readme.txt"), "");
+            var treeView = new TreeView();
+            treeView.Nodes.Add("old");
+
+            Utilities.ListDirectory(treeView, strPath);
+
+            var root = Assert.Single(treeView.Nodes.Cast<TreeNode>());
+            Assert.Equal(Path.GetFileName(strPath), root.Text);
+            var leaf = Assert.Single(root.Nodes.Cast<TreeNode>());
+            Assert.Equal("ModA", leaf.Text);
+            Assert.Equal(Path.Combine(strPath, "ModA"), leaf.Tag);
+            Assert.Empty(leaf.Nodes);
+
+            Utilities.ListDirectory(treeView, Path.Combine(strPath, "missing"));
+            Assert.Empty(treeView.Nodes);
+        }
+
+        [Fact]
+        public void ClearDuplicateIconsGathersIconsIntoSDX()
+        {
+            string strPath = NewFolder();
+            foreach (var mod in new[] { "ModA", "ModB" })
+            {
+                Directory.CreateDirectory(Path.Combine(strPath, mod, "ItemIcons"));
+                File.WriteAllText(Path.Combine(strPath, mod, "ItemIcons", "shared.png"), mod);
+            }
+            File.WriteAllText(Path.Combine(strPath, "ModA", "ItemIcons", "own.png"), "A");
+            Directory.CreateDirectory(Path.Combine(strPath, "NoIcons"));
+
+            Utilities.ClearDuplicateIcons(strPath);
+
+            string strIcons = Path.Combine(strPath, "SDX", "ItemIcons");
+            Assert.Equal(new[] { "own.png", "shared.png" }, Directory.GetFiles(strIcons).Select(Path.GetFileName).OrderBy(x => x));
+            Assert.Empty(Directory.GetFiles(Path.Combine(strPath, "ModA", "ItemIcons")));
+            Assert.Empty(Directory.GetFiles(Path.Combine(strPath, "ModB", "ItemIcons")));
+        }
+
+        [Fact]
+        public void DeleteReadOnlyDirectoryRemovesNestedReadOnlyFiles()
+        {
+            string strPath = NewFolder();
+            string strNested = Path.Combine(strPath, "a", "b");
+            Directory.CreateDirectory(strNested);
+            string strFile = Path.Combine(strNested, "locked.txt");
+            File.WriteAllText(strFile, "x");
+            File.SetAttributes(strFile, FileAttributes.ReadOnly);
+
+            Utilities.DeleteReadOnlyDirectory(strPath);
+            Utilities.DeleteReadOnlyDirectory(strPath);
+
+            Assert.False(Directory.Exists(strPath));
+        }
+    }
+}
