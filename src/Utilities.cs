@@ -100,9 +100,7 @@ namespace GameSync
             try
             {
                 Process batProcess = new Process();
-                // With UseShellExecute off, the bare file name is resolved against the path search
-                // rather than the working directory set below.
-                batProcess.StartInfo.FileName = Path.GetFileName(strCommand);
+                batProcess.StartInfo.FileName = strCommand;
                 batProcess.StartInfo.Arguments = strArguments;
                 batProcess.StartInfo.UseShellExecute = false;
                 batProcess.StartInfo.WindowStyle = ProcessWindowStyle.Normal;

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -73,6 +74,18 @@ namespace GameSync.Tests
             Utilities.DeleteReadOnlyDirectory(strPath);
 
             Assert.False(Directory.Exists(strPath));
+        }
+        [Fact]
+        public void ExecuteCMDRunsACommandByItsPathInItsFolder()
+        {
+            string strPath = NewFolder();
+            string strScript = Path.Combine(strPath, "run.sh");
+            File.WriteAllText(strScript, "#!/bin/sh\necho \"$1\" > out.txt\n");
+            Process.Start("chmod", "+x " + strScript).WaitForExit();
+
+            Utilities.ExecuteCMD(strScript, "hello");
+
+            Assert.Equal("hello\n", File.ReadAllText(Path.Combine(strPath, "out.txt")));
         }
     }
 }
