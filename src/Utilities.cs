@@ -78,9 +78,8 @@ namespace GameSync
             var lineStringArrary = File.ReadAllLines(Environment.ExpandEnvironmentVariables(strINIPath));
             foreach (var item in lineStringArrary)
             {
-                // Split keeps only the text between the first and second '=', and spaces around
-                // the '=' are kept, so "GameDir = X" returns " X".
-                if (item.StartsWith("GameDir")) return item.Split('=')[1].ToString();
+                // All that follows the first '=', so a folder name may hold '=' too.
+                if (item.StartsWith("GameDir")) return item.Substring(item.IndexOf('=') + 1).Trim();
             }
             return gamedir;
 

@@ -87,5 +87,20 @@ namespace GameSync.Tests
 
             Assert.Equal("hello\n", File.ReadAllText(Path.Combine(strPath, "out.txt")));
         }
+
+        [Fact]
+        public void GameDirIsReadBackAsWritten()
+        {
+            string strPath = NewFolder();
+            Environment.SetEnvironmentVariable("APPDATA", strPath);
+            string strINIFolder = Path.Combine(strPath, "SDX", "Targets", "7 Days To Die");
+            Directory.CreateDirectory(strINIFolder);
+
+            Utilities.SetSDXLauncherSettings("/games/My Game=1");
+            Assert.Equal("/games/My Game=1", Utilities.GetSDXLauncherSettings());
+
+            File.WriteAllLines(Path.Combine(strINIFolder, "Settings.ini"), new[] { "[Main]" });
+            Assert.Equal("", Utilities.GetSDXLauncherSettings());
+        }
     }
 }
