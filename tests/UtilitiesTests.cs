@@ -74,6 +74,7 @@ namespace GameSync.Tests
 
             Assert.False(Directory.Exists(strPath));
         }
+
         [Fact]
         public void ExecuteCMDRunsACommandByItsPathInItsFolder()
         {
