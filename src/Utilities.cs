@@ -107,6 +107,8 @@ namespace GameSync
                 batProcess.StartInfo.RedirectStandardInput = true;
                 batProcess.Start();
                 batProcess.WaitForExit();
+                batProcess.StandardInput.Close();
+                batProcess.Dispose();
                 // Runs after the process has already exited, adding a fixed one-second pause
                 // before returning.
                 System.Threading.Thread.Sleep(1000);
