@@ -75,8 +75,8 @@ namespace GameSync
             string gamedir = "";
             string strINIPath = Path.Combine("%APPDATA%", "SDX", "Targets", "7 Days To Die", "Settings.ini");
             // Throws if the settings file is absent; nothing here catches it.
-            var lineStringArrary = File.ReadAllLines(Environment.ExpandEnvironmentVariables(strINIPath));
-            foreach (var item in lineStringArrary)
+            var lines = File.ReadAllLines(Environment.ExpandEnvironmentVariables(strINIPath));
+            foreach (var item in lines)
             {
                 // All that follows the first '=', so a folder name may hold '=' too.
                 if (item.StartsWith("GameDir")) return item.Substring(item.IndexOf('=') + 1).Trim();
