@@ -58,9 +58,9 @@ namespace GameSync
 
                 // Only the subfolder itself becomes a node; its files are walked but never added,
                 // so each mod appears as a single leaf.
-                foreach (System.IO.FileInfo file1 in directory.GetFiles())
+                foreach (FileInfo file in directory.GetFiles())
                 {
-                    if (file1.Name == "mod.xml")
+                    if (file.Name == "mod.xml")
                     {
                     }
                 }
