@@ -54,7 +54,7 @@ namespace GameSync
                 var newnode = new TreeNode(directory.Name);
                 // Tag holds the full path so a selected node can be mapped back to its folder on
                 // disk.
-                newnode.Tag = directory.FullName.ToString();
+                newnode.Tag = directory.FullName;
 
                 // Only the subfolder itself becomes a node; its files are walked but never added,
                 // so each mod appears as a single leaf.
@@ -137,17 +137,17 @@ namespace GameSync
                     {
                         // The shared folder is flat, so an icon is treated as a duplicate by file
                         // name alone, whatever its contents.
-                        string strNewIconPath = Path.Combine(strIconPath, "ItemIcons", item.Name.ToString());
+                        string strNewIconPath = Path.Combine(strIconPath, "ItemIcons", item.Name);
                         // The first mod in enumeration order to supply a name keeps its file;
                         // later copies with the same name are deleted from their own mod, not
                         // moved.
                         if (File.Exists(strNewIconPath))
                         {
-                            File.Delete(item.FullName.ToString());
+                            File.Delete(item.FullName);
                         }
                         else
                         {
-                            File.Move(item.FullName.ToString(), strNewIconPath);
+                            File.Move(item.FullName, strNewIconPath);
                         }
                     }
                 }
